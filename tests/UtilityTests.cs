@@ -8,7 +8,7 @@ using Xunit;
 
 namespace FenneVo.Tests {
     public class UtilityTests {
-        static readonly byte[] json = Encoding.UTF8.GetBytes("{\"Version\": 2}");
+        const string json = "{\"Version\": 2}";
 
         [Fact]
         public void ConfigurationPathIsProcessNameWithConfigJson() {
@@ -29,10 +29,10 @@ namespace FenneVo.Tests {
             string mRefusing = WebServer.GetFreeRootURL();
             using (WebServer mError = new WebServer(new Dictionary<string, byte[]>()))
             using (WebServer mEmpty = new WebServer(new Dictionary<string, byte[]> { { "a.json", new byte[0] } }))
-            using (WebServer mGood = new WebServer(new Dictionary<string, byte[]> { { "a.json", json } })) {
+            using (WebServer mGood = new WebServer(new Dictionary<string, byte[]> { { "a.json", Encoding.UTF8.GetBytes(json) } })) {
                 // refusing, error and empty-body roots each passed over for the next
                 List<string> mRoots = new List<string> { mRefusing, mError.RootURL, mEmpty.RootURL, mGood.RootURL };
-                Assert.Equal("{\"Version\": 2}", await Utility.GetWebResponseString("a.json", mRoots, Encoding.UTF8));
+                Assert.Equal(json, await Utility.GetWebResponseString("a.json", mRoots, Encoding.UTF8));
 
                 // all failing: the last root's error
                 WebException mException = await Assert.ThrowsAsync<WebException>(() =>
@@ -47,7 +47,7 @@ namespace FenneVo.Tests {
 
         [Fact]
         public async Task DownloadsFileSystemEntryByWebPath() {
-            using (WebServer mServer = new WebServer(new Dictionary<string, byte[]> { { "bin/app.json", json } })) {
+            using (WebServer mServer = new WebServer(new Dictionary<string, byte[]> { { "bin/app.json", Encoding.UTF8.GetBytes(json) } })) {
                 Configuration.Record mRecord = new Configuration.Record();
                 mRecord.WebRootURL.Add(mServer.RootURL);
                 AUFileSystem mFileSystem = new AUFileSystem { WebPath = "bin/app.json" };
@@ -56,7 +56,7 @@ namespace FenneVo.Tests {
                 // fetched by its web path, not by the local path set
                 mFileSystem.LocalPath = "app.json";
                 Assert.Equal("app.json", mFileSystem.LocalPath);
-                Assert.Equal("{\"Version\": 2}", await Utility.GetWebResponseString(mFileSystem, mRecord.WebRootURL, Encoding.UTF8));
+                Assert.Equal(json, await Utility.GetWebResponseString(mFileSystem, mRecord.WebRootURL, Encoding.UTF8));
             }
         } // DownloadsFileSystemEntryByWebPath
     }
